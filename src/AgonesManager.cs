@@ -19,6 +19,7 @@ public class AgonesManager: MonoBehaviour, IInit
 
     void Start()
     {
+        Init();
     }
 
     public void Init()

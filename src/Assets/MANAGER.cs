@@ -1,3 +1,4 @@
+using Steamworks;
 using Steamworks.Data;
 using UnityEngine;
 
@@ -18,6 +19,12 @@ namespace Assets
 
         private void Init()
         {
+            _server = SteamNetworkingSockets.CreateNormalSocket<ServerFacepunch>(NetAddress.AnyIp(port));
+        }
+
+        public void Update()
+        {
+            _server.Receive();
         }
     }
 }
