@@ -71,8 +71,7 @@ public class AgonesManager: MonoBehaviour, IInit
         int seconds = (int)duration;
         // Splits the fractional seconds into milliseconds, e.g. 2.75 gives 2 s and 750 ms.
         int milliseconds = (int)((duration  - seconds ) * 1000);
-        TimeSpan ts = new TimeSpan(0, 0, 0, seconds, milliseconds); 
-        return await agones.Reserve(ts);
+        return await agones.Reserve(new TimeSpan(0, 0, 0, seconds, milliseconds));
     }
      private async Task<bool> ReadyServerAsync()
     {
